@@ -4,7 +4,7 @@ using System.Data;
 using System.Linq;
 using BelsaTra.Core;
 using DRARARO_Utils;
-using DRARARO_Utils.Consts;
+using static DRARARO_Utils.Consts;
 
 namespace BelsaTra.GeoEntities
 {

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Xml.Serialization;
 using BelsaTra;
 using BelsaTra.GeoEntities;
-using DRARARO_Utils.Consts;
+using static DRARARO_Utils.Consts;
 
 namespace BelsaTra.GeoEntities
 {

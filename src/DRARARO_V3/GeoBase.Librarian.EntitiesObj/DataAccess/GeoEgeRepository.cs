@@ -6,7 +6,6 @@ using System.Text;
 using DRARARO_ClassifiersCore;
 using BelsaTra.GeoEntities;
 using DRARARO_Utils;
-using DRARARO_Utils.CommonExceptions;
 using DRARARO_Utils.DBAccess;
 
 namespace BelsaTra.DataAccess

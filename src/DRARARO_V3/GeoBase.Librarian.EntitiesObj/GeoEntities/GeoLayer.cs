@@ -306,7 +306,7 @@ namespace BelsaTra.GeoEntities
         {
             if (updating)
                 return;
-            OrderGeoEge = value.GeoEge.Clone();
+            OrderGeoEge = new GeoEge();
             OrderGeoEge.Id = value.OrderGeoEge.Id;
             OrderGeoEge.Patterns = value.OrderGeoEge.Patterns;
             OrderGeoEge.Color = value.OrderGeoEge.Color;

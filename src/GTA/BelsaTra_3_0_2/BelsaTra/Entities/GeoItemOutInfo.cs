@@ -3,7 +3,7 @@ namespace BelsaTra.BusinessEntities
 	#region
 
 	using System.Collections.Generic;
-	using DRARARO_Utils.Consts;
+	using static DRARARO_Utils.Consts;
 	using DRARARO_Utils.MapServices;
 
 	#endregion
