@@ -100,6 +100,14 @@ public class DatabaseTests
         Assert.Equal("2,2; 6,4", Rows("select bs_depth, bs_thickness from main.boreholl_stratum where osb_id = " + first.OSB_ID + " order by bs_nmb"));
         Assert.Equal("6", Rows("select bh_depth from main.boreholl where bh_id = " + first.Id));
         Assert.Equal(untouched, Stratums(second) + Rows("select * from main.boreholl where bh_id = " + second.Id));
+
+        var added = new GeoLayer(first) { Id = IdService.GetUniqueId(), OrderGeoEge = new GeoEge { Id = 1 } };
+        first.AddLayer(added);
+        added.Height = 1;
+        ProfileExec.Save(profile);
+        added.Height = 2;
+        ProfileExec.Save(profile);
+        Assert.Equal("2,2; 6,4; 8,2", Rows("select bs_depth, bs_thickness from main.boreholl_stratum where osb_id = " + first.OSB_ID + " order by bs_nmb"));
     }
 
     [Fact]

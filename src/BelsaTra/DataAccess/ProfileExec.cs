@@ -79,7 +79,9 @@ namespace BelsaTra.DataAccess
                 DbHelper.AppendBorehollToDatasetEx(BH_ID, cProfile.OrId);
                 foreach (GeoLayer cLayerObj in cBhObj.Layers)
                 {
-                    GetStratumChanges(DbHelper, cBhObj, cLayerObj);
+                    Main.BOREHOLL_STRATUMRow dStratum = GetStratumChanges(DbHelper, cBhObj, cLayerObj);
+                    // новый слой получает идентификатор созданной в БД строки
+                    if (cLayerObj.Id != dStratum.BS_ID) { cLayerObj.Id = dStratum.BS_ID; }
                 }
 
                 // У построенного профиля геологии — вычислим ГЛУБИНУ скважины
