@@ -86,6 +86,9 @@ public class ModelTests
         Assert.Equal(1, hole.PhysicalSamples.Single().Depth);
         Assert.Single(hole.BrokenSamples);
         Assert.Single(hole.WaterSamples);
+        Sample physical = hole.PhysicalSamples[0], broken = hole.BrokenSamples[0];
+        Assert.Equal(physical.Id, physical.Id);
+        Assert.NotEqual(physical.Id, broken.Id);
         Assert.Equal(new[] { CoreDirectiveKind.SeventhTvMVlg, CoreDirectiveKind.EighthPolyTv, CoreDirectiveKind.NinthTugoPl,
             CoreDirectiveKind.TenthPlMPlVlg, CoreDirectiveKind.EleventhTekPl, CoreDirectiveKind.TwelfthTekNasVod,
             CoreDirectiveKind.TwelfthTekNasVod }, hole.CoreDirectives.Select(d => d.Kind).ToArray());

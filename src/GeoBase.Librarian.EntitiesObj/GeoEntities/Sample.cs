@@ -10,6 +10,7 @@ namespace BelsaTra.GeoEntities
         private readonly List<IObserver<Sample>> observers = new List<IObserver<Sample>>();
         private double depth;
         private static int id;
+        private readonly int sampleId = ++id;
 
         protected Sample(double depth)
         {
@@ -18,7 +19,7 @@ namespace BelsaTra.GeoEntities
 
         public int Id
         {
-            get { return ++id; }
+            get { return sampleId; }
         }
 
         #region Члены интерфейса IObservable<Samples>
