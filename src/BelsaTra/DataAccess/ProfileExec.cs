@@ -65,7 +65,7 @@ namespace BelsaTra.DataAccess
             //право работы может вообще не совпадать)
             DbHelper.FillRecordsetForOrderResult(cProfile.OrId);
             // Заполним DataSet совсем всеми данными из этого задания
-            DbHelper.AppendOrderToDatset(((Main.ORDER_RESULTRow)DbHelper.DS.ORDER_RESULT.FindByOR_ID(cProfile.OrId)).ORDER_ID);
+            DbHelper.AppendOrderToDatset(DbHelper.DS.ORDER_RESULT.FindByOR_ID(cProfile.OrId).ORDER_ID);
             //для того чтобы после записи в DataSet всех данных была проверка целостности (можно и не ставить в TRUE потому что 
             //все таки криво совсем не будет т.к. это все таки RecordSet)
             DbHelper.DS.EnforceConstraints = true;
@@ -85,7 +85,7 @@ namespace BelsaTra.DataAccess
                 }
 
                 // У построенного профиля геологии — вычислим ГЛУБИНУ скважины
-                Main.BOREHOLL_STRATUMRow[] drStrat = (Main.BOREHOLL_STRATUMRow[])((Main.BOREHOLL_STRATUMDataTable)DbHelper.DS.BOREHOLL_STRATUM).
+                Main.BOREHOLL_STRATUMRow[] drStrat = (Main.BOREHOLL_STRATUMRow[])DbHelper.DS.BOREHOLL_STRATUM.
                     Select("OSB_ID =" + cBhObj.OSB_ID, "BS_DEPTH desc");
                 if (drStrat.Length > 0)
                 {
@@ -132,7 +132,7 @@ namespace BelsaTra.DataAccess
                 #endregion
 
                 // Глубина: высота зем.в начале скважины – вниз максимая глубина
-                Main.BOREHOLL_STRATUMRow[] drStrat = (Main.BOREHOLL_STRATUMRow[])((Main.BOREHOLL_STRATUMDataTable)DbHelper.DS.BOREHOLL_STRATUM).
+                Main.BOREHOLL_STRATUMRow[] drStrat = (Main.BOREHOLL_STRATUMRow[])DbHelper.DS.BOREHOLL_STRATUM.
                     Select("OSB_ID =" + cBhObj.OSB_ID, "BS_DEPTH desc");
                 if (drStrat.Length > 0)
                 {
@@ -192,12 +192,12 @@ namespace BelsaTra.DataAccess
 
         private static Main.BOREHOLLRow GetBorehollChanges(MainDBHelper DbHelper, Boreholl BhObj, int OR_ID)
         {
-            Main.BOREHOLLRow brRow = (Main.BOREHOLLRow)DbHelper.DS.BOREHOLL.FindByBH_ID(BhObj.Id);
+            Main.BOREHOLLRow brRow = DbHelper.DS.BOREHOLL.FindByBH_ID(BhObj.Id);
             if (brRow == null)
             {
-                brRow = (Main.BOREHOLLRow)DbHelper.DS.BOREHOLL.FindByBH_ID(DbHelper.GetNewBorehollID());
+                brRow = DbHelper.DS.BOREHOLL.FindByBH_ID(DbHelper.GetNewBorehollID());
                 DbHelper.DS.ORDER_RESULT_BOREHOLL.AddORDER_RESULT_BOREHOLLRow(
-                    (Main.ORDER_RESULTRow)DbHelper.DS.ORDER_RESULT.FindByOR_ID(OR_ID),
+                    DbHelper.DS.ORDER_RESULT.FindByOR_ID(OR_ID),
                     brRow, true);
 
                 brRow.BH_DATE_BORE = BhObj.Date;
@@ -221,13 +221,13 @@ namespace BelsaTra.DataAccess
         {
             Main.BOREHOLL_STRATUMRow dStratum;
             // устанавливаем в БД изменения слоя
-            dStratum = (Main.BOREHOLL_STRATUMRow)DbHelper.DS.BOREHOLL_STRATUM.FindByBS_ID(Layer.Id);
+            dStratum = DbHelper.DS.BOREHOLL_STRATUM.FindByBS_ID(Layer.Id);
             if (dStratum == null) // Если не нашли
             {
                 // новый слой надо создать в БД
                 int dSoilDescriptionID = DbHelper.GetNewSoilDescriptionID();
                 int dStratID = DbHelper.GetNewStratumID(Bh.OSB_ID.ToString(), dSoilDescriptionID);
-                dStratum = (Main.BOREHOLL_STRATUMRow)DbHelper.DS.BOREHOLL_STRATUM.FindByBS_ID(dStratID);
+                dStratum = DbHelper.DS.BOREHOLL_STRATUM.FindByBS_ID(dStratID);
                 dStratum.BS_DEPTH = Layer.Depth;
                 dStratum.OSB_ID = Bh.OSB_ID;
             }
@@ -242,7 +242,7 @@ namespace BelsaTra.DataAccess
                 return dStratum; 
             }
 
-            Main.GEOTECH_BODYRow gRow = (Main.GEOTECH_BODYRow)DbHelper.DS.GEOTECH_BODY.FindByGB_ID(Layer.OrderGeoEge.Id);
+            Main.GEOTECH_BODYRow gRow = DbHelper.DS.GEOTECH_BODY.FindByGB_ID(Layer.OrderGeoEge.Id);
 
             if (gRow == null) { return dStratum; }
 
