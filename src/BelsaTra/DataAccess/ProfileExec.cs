@@ -210,9 +210,9 @@ namespace BelsaTra.DataAccess
                 brRow.STATUS = Consts.GetProcessingStatus(Convert.ToInt32(Consts.ProcessingStatus.Instrumental));
                 brRow.BH_NOTE = "создана визуальным инструментом 'Профиль'";
 
-                string souptext;
-                brRow.PL_ID = CommonUtils.GetPlanshetByPoint(brRow.BH_COORD_X, brRow.BH_COORD_Y, out souptext);
-                brRow.BH_NAME = (!string.IsNullOrEmpty(souptext) ? souptext : "<неизвестен>") + " (полевой " + BhObj.FieldNumber + ")";
+                string planshetName;
+                brRow.PL_ID = CommonUtils.GetPlanshetByPoint(brRow.BH_COORD_X, brRow.BH_COORD_Y, out planshetName);
+                brRow.BH_NAME = (!string.IsNullOrEmpty(planshetName) ? planshetName : "<неизвестен>") + " (полевой " + BhObj.FieldNumber + ")";
             }
             return brRow;
         }
