@@ -73,7 +73,7 @@ namespace BelsaTra.DataAccess
                 patterns.Append(Utils.GetTexturePatterns(Convert.ToInt32(row["GEO_CLT_ID"])));
             }
 
-            var geoEge = new GeoEge
+            return new GeoEge
                          {
                              Id = Convert.ToInt32(row["GB_ID"]),
                              Color = CommonUtils.GetColorFromString(color),
@@ -81,7 +81,6 @@ namespace BelsaTra.DataAccess
                              NumberEGE = row["GB_NAME"] == DBNull.Value ? "" : row["GB_NAME"].ToString(),
                              GeoAge = row["GI_CODE"] == DBNull.Value ? "" : row["GI_CODE"].ToString(),
                          };
-            return geoEge;
         }
 
     }
