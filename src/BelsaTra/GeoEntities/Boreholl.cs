@@ -139,9 +139,7 @@ namespace BelsaTra.GeoEntities
         {
             get
             {
-                var depthByDirectiveTop = this.DepthByDirectiveTop;
-
-                if (depthByDirectiveTop == null)
+                if (DepthByDirectiveTop == null)
                 {
                     return CoordZ;
                 }
@@ -407,9 +405,9 @@ namespace BelsaTra.GeoEntities
 
         public GeoLayer PreviousLayer(GeoLayer geoLayer)
         {
-            var linkedListNode = Layers.Find(geoLayer);
+            var linkedListNode = Layers.Find(geoLayer)?.Previous;
 
-            if ((linkedListNode = linkedListNode != null ? linkedListNode.Previous : null) == null)
+            if (linkedListNode == null)
             {
                 return null;
             }
@@ -419,9 +417,9 @@ namespace BelsaTra.GeoEntities
 
         public GeoLayer NextLayer(GeoLayer geoLayer)
         {
-            var linkedListNode = Layers.Find(geoLayer);
+            var linkedListNode = Layers.Find(geoLayer)?.Next;
 
-            if ((linkedListNode = linkedListNode != null ? linkedListNode.Next : null) == null)
+            if (linkedListNode == null)
             {
                 return null;
             }
