@@ -264,6 +264,9 @@ public class ModelTests
         var clone = ege.Clone();
         Assert.NotSame(ege, clone);
         Assert.Equal("Id=1, Age=, NumberEge=ИГЭ-1, Patterns=, Color=Color [Red]", clone.ToString());
+        var unsaved = new GeoEge().Clone();
+        unsaved.Id = 4;
+        Assert.Equal(4, unsaved.Id);
         Assert.Equal(Color.Transparent, GeoEge.Empty.Color);
         Assert.Equal(0, GeoEge.Empty.Id);
         Assert.Equal("15-24", new FundOutInfo { ReqNumber = "15", ReqDate = new DateTime(2024, 3, 1) }.ReqNumberWithDate);

@@ -52,7 +52,7 @@ namespace BelsaTra.GeoEntities
         #region Методы
         public GeoEge Clone()
         {
-            return new GeoEge { Color= Color, Patterns = Patterns, GeoAge = GeoAge, NumberEGE = NumberEGE, Id = Id };
+            return new GeoEge { Color= Color, Patterns = Patterns, GeoAge = GeoAge, NumberEGE = NumberEGE, id = id };
 
         }
 
