@@ -57,6 +57,9 @@ public class ModelTests
 
         hole.RemoveLayer(loam);
         Assert.Equal(new[] { 3d, 7 }, hole.Layers.Select(l => l.Depth));
+        hole.BorehollState = DataRowState.Unchanged;
+        loam.Capability = 1;
+        Assert.Equal(DataRowState.Unchanged, hole.BorehollState);
     }
 
     [Fact]

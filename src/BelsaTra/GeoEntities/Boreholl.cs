@@ -358,6 +358,7 @@ namespace BelsaTra.GeoEntities
             if (Layers.Contains(layer))
             {
                 Layers.Remove(layer);
+                layersUnsubscribers[layer].Dispose();
                 layersUnsubscribers.Remove(layer);
                 Notify();
             }
